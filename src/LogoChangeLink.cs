@@ -1,0 +1,132 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LogoChangeLink : MonoBehaviour
+{
+    enum server86
+    {
+        none,
+        weltemex,
+        server2,
+        server3
+    }
+
+    float _time;
+    public InputField txtTenServer;
+    public GameObject panelChangeLink;
+    bool isEnablePanel;
+    bool isClick;
+    server86 _s;
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    void FixedUpdate()
+    {
+        if (isClick && InternetConnection.InternetActive())
+        {
+            if (Input.GetMouseButton(0))
+            {
+                _time += 0.01f;
+            }
+
+            if (Input.GetMouseButtonUp(0) && !isEnablePanel)
+            {
+                Debug.Log(_time);
+                if (_time >= 0.5f)
+                {
+                    isEnablePanel = true;
+                    EnablePanelSelectLink();
+                }
+                _time = 0;
+            }
+        }
+    }
+    
+    public void Down()
+    {
+        isClick = true;
+    }
+    
+    public void Up()
+    {
+        isClick = false;
+    }
+
+    void EnablePanelSelectLink ()
+    {
+        isEnablePanel = true;
+        panelChangeLink.SetActive(true);
+
+        switch (PlayerPrefs.GetInt("soserver"))
+        {
+            case 1:
+                txtTenServer.text = "game.example";
+                break;
+            case 2:
+                txtTenServer.text = "192.168.1.44";
+                break;
+            case 3:
+                txtTenServer.text = "192.168.1.6";
+                break;
+            default:
+                break;
+        }
+       
+    }
+
+    public void btnBack()
+    {
+        panelChangeLink.SetActive(false);
+        isEnablePanel = false;
+    }
+
+    public void btnServerWeltemex()
+    {
+        txtTenServer.text = "game.example";
+        _s = server86.weltemex;
+    }
+
+    public void btnServer2()
+    {
+        txtTenServer.text = "192.168.1.44";
+        _s = server86.server2;
+    }
+
+    public void btnServer3()
+    {
+        txtTenServer.text = "192.168.1.6";
+        _s = server86.server3;
+    }
+
+    public void btnServerOther()
+    {
+        txtTenServer.text = string.Empty;
+        _s = server86.none;
+    }
+
+    public void btnChuyenServer()
+    {
+        if ( _s == server86.weltemex ) {
+            PlayerPrefs.SetString("server", "http://game.example:9999/api-gateway/");
+            PlayerPrefs.SetInt("soserver", 1);
+        } else if (_s == server86.server2) {
+            PlayerPrefs.SetString("server", "http://192.168.1.44:9999/api-gateway/");
+            PlayerPrefs.SetInt("soserver", 2);
+        } else if (_s == server86.server3) {
+            PlayerPrefs.SetString("server", "http://192.168.1.6:9999/api-gateway/");
+            PlayerPrefs.SetInt("soserver", 3);
+        } else {
+            PlayerPrefs.SetString("server", "http://" + txtTenServer.text.Trim() + ":9999/api-gateway/");
+            PlayerPrefs.SetInt("soserver", 4);
+        }
+        Managers.Instance.ConnectServer(PlayerPrefs.GetString("server"));
+        if ( panelChangeLink.activeSelf ) {
+            panelChangeLink.SetActive(false);
+            isEnablePanel = false;
+        }
+    }
+}
