@@ -65,6 +65,7 @@ public class GameManager : MonoBehaviour
     public GameObject detailHistoryTranfer;
     public GameObject objectHelp;
     public GameObject prefabPanelHistory;
+    public GameObject prefabSortPlayer;
 
     public GameObject panelLoadingWhenLogIn, imgKqPrefab;
 
@@ -1102,10 +1103,10 @@ public class GameManager : MonoBehaviour
                 for (int j = 0; j < scroll.transform.GetChild(i).childCount; j++)
                 {
                     // Child 0 shows the nickname, child 1 shows the amount in entry column 2, and
-                    // every later child is a button wired to delete_user_type.
+                    // every later child is a button that deletes this row's nickname.
+                    string nickname = data[1]["userInfos"][i][0];
                     if (j == 0)
                     {
-                        PlayerPrefs.SetString("deleteAgency", data[1]["userInfos"][i][j]);
                         scroll.transform.GetChild(i).GetChild(j).GetComponent<Text>().text = data[1]["userInfos"][i][j];
                     }
                     else if (j == 1)
@@ -1114,8 +1115,10 @@ public class GameManager : MonoBehaviour
                     }
                     else
                     {
+                        scroll.transform.GetChild(i).GetChild(j).GetComponent<Button>().onClick.RemoveAllListeners();
                         scroll.transform.GetChild(i).GetChild(j).GetComponent<Button>().onClick.AddListener(() =>
                         {
+                            PlayerPrefs.SetString("deleteAgency", nickname);
                             delete_user_type();
                         });
                     }
@@ -1419,8 +1422,29 @@ public class GameManager : MonoBehaviour
 
         if (scrollHistory != null)
         {
+            // Rows are added until there is one per entry; column 2 is the amount won.
+            var cout = data[1]["taiXiuTops"].Count - scrollHistory.transform.childCount;
+            for (int i = 0; i < cout; i++)
+            {
+                GameObject go = Instantiate(prefabSortPlayer) as GameObject;
+                go.transform.SetParent(scrollHistory.transform);
+                go.transform.localScale = Vector3.one;
+            }
 
-
+            for (int i = 0; i < data[1]["taiXiuTops"].Count; i++)
+            {
+                for (int j = 0; j < scrollHistory.transform.GetChild(i).childCount; j++)
+                {
+                    if (j == 2)
+                    {
+                        scrollHistory.transform.GetChild(i).GetChild(j).GetComponent<Text>().text = _toPrettyString(data[1]["taiXiuTops"][i][j].AsLong);
+                    }
+                    else
+                    {
+                        scrollHistory.transform.GetChild(i).GetChild(j).GetComponent<Text>().text = data[1]["taiXiuTops"][i][j];
+                    }
+                }
+            }
         }
 
         Debug.Log(data);
@@ -1948,7 +1972,7 @@ public class GameManager : MonoBehaviour
         diceHistory.Clear();
         if (data[1]["resultHistorys"].Count < 19)
         {
-            for (int i = data[1]["resultHistorys"].Count - 1; i > 0; i--)
+            for (int i = data[1]["resultHistorys"].Count - 1; i >= 0; i--)
             {
                 diceHistory.Add(data[1]["resultHistorys"][i].AsInt);
             }

@@ -127,7 +127,16 @@ public class LogIn : MonoBehaviour
         {
             panelLoadAutoLogin.SetActive(true);
         }
+        // Runs on every connect, also on the new socket after a server switch: each listener is
+        // taken off before it is added, so none is added twice on one socket.
+        Managers.Instance.ClientListenEventFromServer_OffCallback("login_token", OnLogIn);
+        Managers.Instance.ClientListenEventFromServer_OffCallback("login", OnLogIn);
+        Managers.Instance.ClientListenEventFromServer_OffCallback("register", OnRegister);
+        Managers.Instance.ClientListenEventFromServer_OffCallback("register_nickname", OnRegisterNickname);
         Managers.Instance.ClientListenEventFromServer("login_token", OnLogIn);
+        Managers.Instance.ClientListenEventFromServer("login", OnLogIn);
+        Managers.Instance.ClientListenEventFromServer("register", OnRegister);
+        Managers.Instance.ClientListenEventFromServer("register_nickname", OnRegisterNickname);
         LoginStatus = PlayerPrefs.GetInt("LogInStatus");
         StartCoroutine( CheckLogIn () );
     }
