@@ -223,7 +223,7 @@ namespace Host
             gm.panelAgency = Go("panelAgency", canvas, false);
             Label("title", gm.panelAgency.transform, "Đại lý");
             Go("btnAddAgency", gm.panelAgency.transform);
-            List("ScrollAgency", gm.panelAgency.transform, out _, true);
+            Go("Content", Go("Viewport", Go("ScrollAgency", gm.panelAgency.transform).transform).transform);
             gm.prefabDetailAgency = Row("rowAgency", prefabs, "nickname", "money");
             Go("btnDelete", gm.prefabDetailAgency.transform).AddComponent<Button>();
             gm.panelAddAgency = Go("panelAddAgency", canvas, false);
