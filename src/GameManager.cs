@@ -2721,8 +2721,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Shows one image per known card, taking sprites from lstCard by the indices in
-    /// lstResultCardKnow. There must be at least as many indices as children, because every child
-    /// is assigned a sprite.
+    /// lstResultCardKnow. Images left over from a longer strip are destroyed.
     /// </summary>
     public void displayScrollViewCardKnow(GameObject scroll, int count)
     {
@@ -2754,11 +2753,15 @@ public class GameManager : MonoBehaviour
                     go.transform.SetParent(scroll.transform);
                     go.transform.localScale = Vector3.one;
                 }
+                for (int i = count; i < scroll.transform.childCount; i++)
+                {
+                    Destroy(scroll.transform.GetChild(i).gameObject);
+                }
             }
 
             if (scroll != null)
             {
-                for (int i = 0; i < scroll.transform.childCount; i++)
+                for (int i = 0; i < count; i++)
                 {
                     scroll.transform.GetChild(i).GetComponent<Image>().sprite = lstCard[lstResultCardKnow[i]];
                 }
