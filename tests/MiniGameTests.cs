@@ -270,7 +270,7 @@ public class MiniGameTests : GameTest
         Enter();
         var choice = Game.btnChoiceCaoThap;
         Answer("mini_cao_thap_turn_result", "dislayGamePlayMiniCaoThap", "StartMiniCaoThap");
-        Assert.False(choice.Any(Enabled));
+        Assert.DoesNotContain(choice, Enabled);
         Until(() => Active("txtTimeCountDownCaoThap"));
         Assert.Equal("00:59", Text("txtTimeCountDownCaoThap"));
         Assert.True(choice.All(Enabled));
@@ -280,7 +280,7 @@ public class MiniGameTests : GameTest
         var turn = Answer("mini_cao_thap_turn_result", "choiceMiniCaoThap 1");
         Assert.False(Active("txtTimeCountDownCaoThap"));
         Assert.Equal(new[] { "choice", "choiceChosen" }, choice.Select(Sprite));
-        Assert.False(choice.Any(Enabled));
+        Assert.DoesNotContain(choice, Enabled);
         Wait(1.62f);
         var ended = turn["result"] != null;
         Assert.Equal(!ended, Active("txtTimeCountDownCaoThap"));
