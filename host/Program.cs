@@ -2,6 +2,7 @@
 // stand-in's frame loop in real time, taking one console command a frame from standard input.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -76,6 +77,9 @@ namespace Host
                     var press = words[2].Split(' ').Skip(1).FirstOrDefault();
                     if (press != null) Input.SetMouseButton(press == "down");
                     return 0;
+                case "press":
+                    Press(words[1], words.Length > 2 ? int.Parse(words[2], CultureInfo.InvariantCulture) : 0);
+                    return 0;
                 case "type":
                     var field = GameObject.Find(words[1])?.GetComponent<InputField>();
                     if (field == null) System.Console.WriteLine("no input field " + words[1]);
@@ -105,6 +109,27 @@ namespace Host
                 return;
             }
             System.Console.WriteLine("no method " + method + " on " + objectName);
+        }
+
+        /// <summary>Clicks the Button on the n-th active object so named, counted in the order show prints them.</summary>
+        public static void Press(string objectName, int n)
+        {
+            var button = FrameLoop.Roots().SelectMany(Active).Where(g => g.name == objectName).Skip(n).FirstOrDefault()?.GetComponent<Button>();
+            if (button == null) System.Console.WriteLine("no button " + objectName + " " + n);
+            else if (!button.enabled) System.Console.WriteLine(objectName + " " + n + " is disabled");
+            else
+            {
+                try { button.onClick.Invoke(); }
+                catch (Exception e) { UnityEngine.Debug.LogError(e); }
+            }
+        }
+
+        static IEnumerable<GameObject> Active(GameObject g)
+        {
+            if (!g.activeSelf) yield break;
+            yield return g;
+            for (int i = 0; i < g.transform.childCount; i++)
+                foreach (var child in Active(g.transform.GetChild(i).gameObject)) yield return child;
         }
 
         /// <summary>Prints each active object, indented by depth, with what a player would see of it.</summary>
