@@ -57,6 +57,7 @@ public class DragUI : MonoBehaviour {
 			else {
 				transform.position = new Vector3 (59, temp.y);
 			}
+			GameObject.Find ("btnMinigame").GetComponent<Button> ().enabled = true;
 		} 
 		if (tag == "GamePlayTaiXiu") {
 			last = transform.position;

@@ -825,6 +825,8 @@ public class GameManager : MonoBehaviour
             Debug.Log(data[1]["message"]);
             if (txtCongratulationMini3Cay != null)
             {
+                checkAutoRotateMini3Cay = false;
+                indexAutoRatateMini3Cay = 0;
                 btnAutoRotateMini3Cay.GetComponent<Image>().sprite = sprAutoRoatate[0];
                 txtCongratulationMini3Cay.gameObject.SetActive(true);
                 txtCongratulationMini3Cay.text = data[1]["message"];
@@ -1183,7 +1185,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// A status of 1 means the spin was refused. The server message is shown for 1.5 seconds and
-    /// the auto button goes back to its first sprite. Any other status starts the lever and card
+    /// auto mode is turned off, as closing the game does. Any other status starts the lever and card
     /// animations.
     /// </summary>
     private void MINI_POKER_START(Socket socket, Packet packet, params object[] args)
@@ -1199,6 +1201,8 @@ public class GameManager : MonoBehaviour
             Debug.Log(data[1]["message"]);
             if (txtCongratulationMiniPoker != null)
             {
+                checkAutoRotateMiniPoker = false;
+                indexAutoRatateMiniPoker = 0;
                 btnAutoRotate.GetComponent<Image>().sprite = sprAutoRoatate[0];
                 txtCongratulationMiniPoker.gameObject.SetActive(true);
                 txtCongratulationMiniPoker.text = data[1]["message"];
@@ -1578,6 +1582,8 @@ public class GameManager : MonoBehaviour
         }
 
         var current = data[1]["diamond"].AsLong;
+        PlayerPrefs.SetString("diamond", current.ToString());
+        PlayerPrefs.SetString("gold", data[1]["gold"].AsLong.ToString());
         if (txtGold != null)
         {
             txtGold.text = _toPrettyString(data[1]["diamond"].AsLong);
@@ -2307,7 +2313,7 @@ public class GameManager : MonoBehaviour
             for (int i = 0; i < btnButton.Length; i++)
             {
                 btnButton[i].transform.GetChild(0).GetComponent<Text>().text = "Đặt";
-                btnButton[i].transform.GetChild(0).GetComponent<Text>().text = "Đặt";
+                btnButton[i].GetComponent<Button>().enabled = true;
 
             }
             txtTime.color = Color.red;

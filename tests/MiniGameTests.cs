@@ -247,10 +247,10 @@ public class MiniGameTests : GameTest
     }
 
     [Theory]
-    [InlineData("displayGamePlayMiniPoker", "startMiniPoker", "txtCongratulationMiniPoker")]
-    [InlineData("dislayGamePlayMini3Cay", "startMini3Cay", "txtCongratulationMini3Cay")]
+    [InlineData("displayGamePlayMiniPoker", "autoRotate", "txtCongratulationMiniPoker")]
+    [InlineData("dislayGamePlayMini3Cay", "autoRotateMini3Cay", "txtCongratulationMini3Cay")]
     [InlineData("dislayGamePlayMiniCaoThap", "StartMiniCaoThap", "txtMessCaoThap")]
-    public void RefusedStart_ShowsTheMessageBriefly(string display, string start, string label)
+    public void RefusedStart_ShowsTheMessageBrieflyAndEndsAuto(string display, string start, string label)
     {
         Enter();
         Run("DoProgress displayPanelAddSilver", "type txtGoldToConvert 1000000", "DoProgress addSilver");
@@ -258,6 +258,7 @@ public class MiniGameTests : GameTest
         Do(display, start);
         Until(() => Active(label));
         Assert.Equal("Bạn không đủ tiền để chơi", Text(label));
+        Assert.Equal((false, 0), (Game.checkAutoRotateMiniPoker || Game.checkAutoRotateMini3Cay, Game.indexAutoRatateMiniPoker + Game.indexAutoRatateMini3Cay));
         Wait(0.95f);
         Assert.True(Active(label));
         Wait(0.6f);

@@ -114,6 +114,7 @@ namespace Tests
             Until(() => Text("txtSilver") == "1,001,000");
             Run("DoProgress displayPanelInfomation");
             Assert.Equal(name, Text("nickname1"));
+            Assert.Equal("999,000", Text("currentDiamond"));
             Assert.Equal("tabSelected", Sprite("btnPanelSeeInfo0"));
             Run("DoProgress displayPanelSeeInfo 1");
             Assert.Equal(name, Text("nickname2"));

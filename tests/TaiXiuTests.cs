@@ -199,11 +199,15 @@ namespace Tests
             Run("allGamePlayTaiXiu OnPointerDown");
             Assert.False(Active("allMiniGame"));
 
-            Run("mouse 10 10", "btnMinigame BeginDrag", "mouse 210 310", "btnMinigame OnDrag", "btnMinigame EndDrag");
-            Assert.Equal(new Vector3(59, 300), Find<Transform>("btnMinigame").position);
+            Run("mouse 10 10", "btnMinigame BeginDrag", "mouse 210 310", "btnMinigame OnDrag");
             Assert.False(Find<Button>("btnMinigame").enabled);
+            Run("btnMinigame EndDrag");
+            Assert.Equal(new Vector3(59, 300), Find<Transform>("btnMinigame").position);
+            Assert.True(Find<Button>("btnMinigame").enabled);
             var start = panel.position;
-            Run("mouse 500 400", "allGamePlayTaiXiu BeginDrag", "mouse 600 350", "allGamePlayTaiXiu OnDrag", "allGamePlayTaiXiu EndDrag");
+            Run("mouse 500 400", "allGamePlayTaiXiu BeginDrag", "mouse 600 350", "allGamePlayTaiXiu OnDrag");
+            Assert.False(Find<Button>("btnMinigame").enabled);
+            Run("allGamePlayTaiXiu EndDrag");
             Assert.Equal(start + new Vector3(100, -50), panel.position);
             Assert.True(Find<Button>("btnMinigame").enabled);
 
@@ -255,6 +259,7 @@ namespace Tests
         {
             LoadGame();
             Run("DoProgress clickOrderButton 0", "GameManager checkState 1");
+            Assert.True(Game.btnButton[0].enabled);
             Assert.False(Active("panelSetMoney"));
             Assert.True(Active("imgMess"));
             Assert.Equal("Đặt", Stake(0));
