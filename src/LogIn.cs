@@ -98,6 +98,8 @@ public class LogIn : MonoBehaviour
     {
         Managers.Instance.ClientListenEventFromServer_Off("register");
         Managers.Instance.ClientListenEventFromServer_Off("login");
+        Managers.Instance.ClientListenEventFromServer_Off("login_token");
+        Managers.Instance.ClientListenEventFromServer_Off("register_nickname");
         if (txtLog == null) {
             txtLog = GameObject.Find ("txtLog").gameObject.GetComponent<Text>();
         }
@@ -123,7 +125,7 @@ public class LogIn : MonoBehaviour
 
     public void LoginListener ()
     {
-        if ( panelLoadingWhenLogIn != null )
+        if ( panelLoadAutoLogin != null )
         {
             panelLoadAutoLogin.SetActive(true);
         }
@@ -166,12 +168,13 @@ public class LogIn : MonoBehaviour
         var N = JSON.Parse(packet.ToString());
         Debug.Log(N);
         var status = N[1]["status"].AsInt;
+        if ( panelLoadingWhenLogIn != null )
+        {
+            panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = new Vector3(0, 2000, 0);
+        }
         if (status == 0)
         {
-            if ( panelLoadingWhenLogIn != null )
-            {
-                panelLoadingWhenLogIn.GetComponent<RectTransform>().localPosition = new Vector3(0, 2000, 0);
-            }
+            PlayerPrefs.SetInt("LogInStatus", 1);
             SceneManager.LoadScene( 1 );
         }
         else
@@ -219,7 +222,7 @@ public class LogIn : MonoBehaviour
             PlayerPrefs.SetString("messageLink", config["messageLink"]);
             PlayerPrefs.SetString("phoneNumber", config["phoneNumber"]);
 
-            if (name == null || name == " ")
+            if (string.IsNullOrWhiteSpace(name))
             {
                 if ( panelNhapTen != null )
                 {
@@ -280,10 +283,10 @@ public class LogIn : MonoBehaviour
                 txtTenDN.text = PlayerPrefs.GetString("username");
             }
             if ( txtMatKhau != null ) {
-                txtMatKhau.text = PlayerPrefs.GetString("password");
+                txtMatKhau.text = txtMatKhau_DK.text;
             } else {
                 txtMatKhau = GameObject.FindGameObjectWithTag("txtMK").gameObject.GetComponent<InputField>();
-                txtMatKhau.text = PlayerPrefs.GetString("password");
+                txtMatKhau.text = txtMatKhau_DK.text;
             }
             txtLog.text = N[1]["message"];
         }
@@ -413,7 +416,8 @@ public class LogIn : MonoBehaviour
             d.Add("type", "ACCOUNT");
             Managers.Instance.ClientSendEventToServer("register", d);
             PlayerPrefs.SetString("username", txtTenDN_DK.text);
-            PlayerPrefs.SetString("password", txtMatKhau_DK.text);
+            // The password is not kept on the device: one an earlier run stored is cleared.
+            PlayerPrefs.SetString("password", string.Empty);
         }
         else
         {
@@ -467,7 +471,7 @@ public class LogIn : MonoBehaviour
     public void btnLogOut()
     {
         var d = new Dictionary<string, object>();
-        d.Add("userName", txtTenDN_DK.text);
+        d.Add("userName", txtTenDN.text);
         Managers.Instance.ClientSendEventToServer("logout", d);
     }
 

@@ -49,6 +49,7 @@ public class LogoChangeLink : MonoBehaviour
     public void Down()
     {
         isClick = true;
+        _time = 0;
     }
     
     public void Up()
@@ -65,14 +66,19 @@ public class LogoChangeLink : MonoBehaviour
         {
             case 1:
                 txtTenServer.text = "game.example";
+                _s = server86.weltemex;
                 break;
             case 2:
                 txtTenServer.text = "192.168.1.44";
+                _s = server86.server2;
                 break;
             case 3:
                 txtTenServer.text = "192.168.1.6";
+                _s = server86.server3;
                 break;
             default:
+                txtTenServer.text = new System.Uri(PlayerPrefs.GetString("server")).Host;
+                _s = server86.none;
                 break;
         }
        
@@ -111,7 +117,7 @@ public class LogoChangeLink : MonoBehaviour
     public void btnChuyenServer()
     {
         if ( _s == server86.weltemex ) {
-            PlayerPrefs.SetString("server", "http://game.example:9999/api-gateway/");
+            PlayerPrefs.SetString("server", "https://game.example:9999/api-gateway/");
             PlayerPrefs.SetInt("soserver", 1);
         } else if (_s == server86.server2) {
             PlayerPrefs.SetString("server", "http://192.168.1.44:9999/api-gateway/");

@@ -60,7 +60,7 @@ public class Managers : MonoBehaviour
         linkServer = PlayerPrefs.GetString("server");
         if (linkServer == null || linkServer == string.Empty || linkServer == " ")
         {
-            linkServer = "http://game.example:9999/api-gateway/";
+            linkServer = "https://game.example:9999/api-gateway/";
             PlayerPrefs.SetInt("soserver",1);
         }
         if ( LogIn == null ) {

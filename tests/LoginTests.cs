@@ -80,6 +80,7 @@ namespace Tests
             Assert.False(Shown("panelRegister"));
             Assert.Equal(name, Field("txtTenDN").text);
             Assert.Equal("secret", Field("txtMatKhau").text);
+            Assert.Equal("", PlayerPrefs.GetString("password"));
             Assert.Equal("Đăng ký thành công", Text("txtLog"));
             Assert.Equal(1, Count(Registered));
 
@@ -116,18 +117,17 @@ namespace Tests
         public void LogIn_GoodLoginStoresTheProfileAndLoadsTheGame()
         {
             var name = EnterGame();
-            // Next start on a device that kept only the login form's saved name and password.
+            // Next start on a device that kept only the login form's saved name.
             Restart(() =>
             {
                 PlayerPrefs.DeleteAll();
                 PlayerPrefs.SetString("server", server.Url);
                 PlayerPrefs.SetString("username", name);
-                PlayerPrefs.SetString("password", "secret");
             });
             Run("LogIn btnLogIn");
             Assert.True(Shown("panelLogIn"));
             Assert.Equal(name, Field("txtTenDN").text);
-            Run("LogIn btnLogInNormal");
+            Run("type txtMatKhau secret", "LogIn btnLogInNormal");
             WaitForGame();
             Assert.Equal(name, PlayerPrefs.GetString("name"));
             Assert.Equal(name, ProfileUser.Instance.nickname);
@@ -171,6 +171,7 @@ namespace Tests
             Run("LogIn btnLogOut", "type tenNV " + name, "LogIn btnNhapTen");
             Until(() => Text("txtLogNhapTen") == "Chưa đăng nhập");
             Assert.Equal("", Field("tenNV").text);
+            Assert.Equal(2000, Find<RectTransform>("panelLoadingWhenLogIn").localPosition.y);
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         }
 
@@ -208,9 +209,6 @@ namespace Tests
         public void AutoLogin_SavedTokenEntersTheGameOnTheNextStart()
         {
             var name = EnterGame();
-            Restart();
-            Run("LogIn btnLogIn", "LogIn btnLogInNormal");
-            WaitForGame();
             Restart();
             WaitForGame();
             Assert.Equal(name, ProfileUser.Instance.nickname);
