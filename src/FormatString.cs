@@ -36,9 +36,8 @@ public class FormatString : MonoBehaviour {
 	{
 		string s = string.Empty;
 		if (number != 0) {
-			// Zero is handled apart because this pattern would print "00"; 1234567 gives
-			// "1,234,567".
-			s = string.Format ("{0:0,0}", number);
+			// 1234567 gives "1,234,567" and 5 gives "5"; zero is handled apart.
+			s = string.Format ("{0:#,0}", number);
 		} else {
 			s = "0";
 		}

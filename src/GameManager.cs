@@ -367,13 +367,18 @@ public class GameManager : MonoBehaviour
 
         if (data[1]["roomType"].AsInt == roomTypeMini3Cay)
         {
+            // Rows past the entry count are left from an earlier reply, such as the other currency's.
+            for (int i = data[1]["miniBaCayPlayHistories"].Count; i < scroll.transform.childCount; i++)
+            {
+                Destroy(scroll.transform.GetChild(i).gameObject);
+            }
             if (data[1]["miniBaCayPlayHistories"].Count == 0)
             {
                 return;
             }
 
-            // Rows are added until there is one per entry. A negative difference adds nothing, so
-            // rows are never removed, and rows past the entry count keep their text.
+            // Rows are added until there is one per entry. A negative difference adds nothing;
+            // rows past the entry count were destroyed above.
             if (scroll.transform.childCount != data[1]["miniBaCayPlayHistories"].Count)
             {
                 var cout = data[1]["miniBaCayPlayHistories"].Count - scroll.transform.childCount;
@@ -490,6 +495,11 @@ public class GameManager : MonoBehaviour
 
         if (data[1]["roomType"].AsInt == roomTypeMiniCaoThap)
         {
+            // Rows past the entry count are left from an earlier reply, such as the other currency's.
+            for (int i = data[1]["miniCaoThapPlayHistories"].Count; i < scroll.transform.childCount; i++)
+            {
+                Destroy(scroll.transform.GetChild(i).gameObject);
+            }
             if (data[1]["miniCaoThapPlayHistories"].Count == 0)
             {
                 return;
@@ -903,6 +913,11 @@ public class GameManager : MonoBehaviour
 
         if (data[1]["roomType"].AsInt == roomTypeMiniPoker)
         {
+            // Rows past the entry count are left from an earlier reply, such as the other currency's.
+            for (int i = data[1]["miniPokerPlayHistories"].Count; i < scroll.transform.childCount; i++)
+            {
+                Destroy(scroll.transform.GetChild(i).gameObject);
+            }
             if (data[1]["miniPokerPlayHistories"].Count == 0)
             {
                 return;
@@ -2204,15 +2219,14 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Groups digits using the current culture's separator, so 1234567 gives "1,234,567" where the
-    /// separator is a comma. Zero gets its own branch because the "0,0" pattern would print it as
-    /// "00".
+    /// separator is a comma, and 5 gives "5". Zero gets its own branch and shows "0".
     /// </summary>
     public string _toPrettyString(long number)
     {
         string s = string.Empty;
         if (number != 0)
         {
-            s = string.Format("{0:0,0}", number);
+            s = string.Format("{0:#,0}", number);
         }
 
         else

@@ -101,6 +101,11 @@ public class MiniGameTests : GameTest
 
         Answer("mini_poker_play_history", "displayResultHistoryMinipoker");
         Assert.Equal("10,000", Cell(Game.panelHistoryMiniPoker, 2));
+        // The diamond room, where nothing was played, keeps no rows from the gold one.
+        Answer("mini_poker_update_section", "convertMoneyMiniPoker");
+        Answer("mini_poker_play_history", "displayResultHistoryMinipoker");
+        Frames(1);
+        Assert.Equal(0, Game.panelHistoryMiniPoker.transform.GetChild(0).GetChild(0).GetChild(0).childCount);
         Do("closeResultHistoryMinipoker", "displayPanelGuideMiniPoker", "displayPanelRewardTable");
         Assert.True(Active("panelGuideMiniPoker") && Active("panelRewardTable") && !Active("panelHistoryMiniPoker"));
         Do("closePanelGuideMiniPoker", "closePanelRewardTable");
