@@ -1,4 +1,4 @@
-// The one fixture every job test shares: the server stand-in on a free port with short rounds, and
+// The one fixture every test shares: the server stand-in on a free port with short rounds, and
 // the client started as the host starts it (scene 0 through the host's scenes), stepped frame by
 // frame until a condition holds.
 using System;
@@ -78,7 +78,7 @@ namespace Tests
         }
     }
 
-    /// <summary>Base of every job test: a fresh client per test, driven through the console commands.</summary>
+    /// <summary>Base of every test: a fresh client per test, driven through the console commands.</summary>
     public abstract class GameTest : IDisposable
     {
         static int accounts;

@@ -1,4 +1,4 @@
-// Jobs 18–20 against the server stand-in, then their rules. Cards are random: screens are held to the logged answers.
+// The three mini games against the server stand-in, then their rules. Cards are random: screens are held to the logged answers.
 using System;
 using System.Collections.Generic;
 using System.Linq;

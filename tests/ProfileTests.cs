@@ -84,7 +84,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_HelpGiftCodeAndLinks()
+        public void HelpGiftCodeAndLinks()
         {
             EnterGame();
             Run("DoProgress displayHelp", "DoProgress disPlayGiftCode");
@@ -107,7 +107,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job15_ProfileTabsAndMoneyHistory()
+        public void ProfileTabsAndMoneyHistory()
         {
             var name = EnterGame();
             Run("DoProgress displayPanelAddSilver", "type txtGoldToConvert 1000", "DoProgress addSilver");
@@ -172,7 +172,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job16_ConvertMoney()
+        public void ConvertMoney()
         {
             EnterGame();
             Run("DoProgress displayPanelAddSilver");
@@ -199,7 +199,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job17_AgencyAddAndDelete()
+        public void Agency_AddAndDelete()
         {
             var name = EnterGame();
             LogInAs(ServerFixture.Admin);

@@ -55,7 +55,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job8_Room_JoinAndUpdatesThroughTheStates()
+        public void Room_JoinAndUpdatesThroughTheStates()
         {
             EnterGame();
             Managers.instance.ClientListenEventFromServer("tai_xiu_update_notify", (s, p, a) => updates++);
@@ -82,7 +82,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job9_Result_DiceFacesTotalSideAndStrip()
+        public void Result_DiceFacesTotalSideAndStrip()
         {
             EnterGame();
             Until(() => Active("animationDice"));
@@ -107,7 +107,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_Bet_ChipsDigitsRefusalCancelAndClosedState()
+        public void Bet_ChipsDigitsRefusalCancelAndClosedState()
         {
             EnterGame();
             NewRound();
@@ -154,7 +154,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job11_ConvertMoney_SwitchesRoomType()
+        public void ConvertMoney_SwitchesRoomType()
         {
             EnterGame();
             Run("DoProgress convertMoney");
@@ -169,7 +169,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_Panels_HideCloseMenuDragAndCircle()
+        public void Panels_HideCloseMenuDragAndCircle()
         {
             EnterGame();
             Managers.instance.ClientListenEventFromServer("tai_xiu_update_notify", (s, p, a) => updates++);
@@ -222,7 +222,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_Histories_PlayHistoryAndTop()
+        public void Histories_PlayHistoryAndTop()
         {
             var name = EnterGame();
             NewRound();

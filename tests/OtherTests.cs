@@ -4,16 +4,16 @@ using Xunit;
 namespace Tests
 {
     [Collection("game")]
-    public class OtherJobsTests : GameTest
+    public class OtherTests : GameTest
     {
-        public OtherJobsTests(ServerFixture server) : base(server)
+        public OtherTests(ServerFixture server) : base(server)
         {
         }
 
         [Theory]
         [InlineData("loadGamePlay3Cay", "ThreeTrees")]
         [InlineData("loadGamePlayXiZach", "XiDach")]
-        public void Job21_OtherGamesAreNotInTheBuild(string method, string scene)
+        public void OtherGames_AreNotInTheBuild(string method, string scene)
         {
             EnterGame();
             Run("DoProgress " + method);
@@ -24,7 +24,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job22_FormatStringDropsADigitPerClick()
+        public void FormatString_DropsADigitPerClick()
         {
             EnterGame();
             Assert.Contains("123456789\n123456789\nTrue\n", Log.Replace("\r", ""));
@@ -38,7 +38,7 @@ namespace Tests
         [InlineData(1500, "1K")]
         [InlineData(1500000, "1M")]
         [InlineData(2000000000, "2B")]
-        public void Job23_AbbreviateNumberUsesTheLargestUnit(float number, string shown)
+        public void AbbreviateNumber_UsesTheLargestUnit(float number, string shown)
         {
             Assert.Equal(shown, DoProgress.AbbrevationUtility.AbbreviateNumber(number));
         }
