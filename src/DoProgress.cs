@@ -110,20 +110,13 @@ public class DoProgress : MonoBehaviour
         Debug.Log("dat tai");
         // Both sides' amounts go out together under "taiXiuPutted", whichever side is being
         // entered, with the room type taken from convertMoney.
-        Dictionary<string, object> dictionaryBehindJson = new Dictionary<string, object>();
-        Dictionary<string, object> _dictionaryBehindJsonPointBinding = new Dictionary<string, object>();
-        _dictionaryBehindJsonPointBinding.Add("tai", GameManager.instance.currentDepositsTai);
-        _dictionaryBehindJsonPointBinding.Add("xiu", GameManager.instance.currentDepositsXiu);
-        if (GameManager.instance.convertMoney == 0)
-        {
-            dictionaryBehindJson.Add("roomType", GameManager.instance.convertMoney);
-        }
-        else
-        {
-            dictionaryBehindJson.Add("roomType", GameManager.instance.convertMoney);
-        }
-        dictionaryBehindJson.Add("taiXiuPutted", _dictionaryBehindJsonPointBinding);
-        Managers.Instance.ClientSendEventToServer("tai_xiu_put", dictionaryBehindJson);
+        Dictionary<string, object> extraParameters = new Dictionary<string, object>();
+        Dictionary<string, object> taiXiuPutted = new Dictionary<string, object>();
+        taiXiuPutted.Add("tai", GameManager.instance.currentDepositsTai);
+        taiXiuPutted.Add("xiu", GameManager.instance.currentDepositsXiu);
+        extraParameters.Add("roomType", GameManager.instance.convertMoney);
+        extraParameters.Add("taiXiuPutted", taiXiuPutted);
+        Managers.Instance.ClientSendEventToServer("tai_xiu_put", extraParameters);
 
         // Only the side being entered gets its button back. With a zero amount it stays disabled
         // and keeps showing the entered text.
@@ -202,7 +195,7 @@ public class DoProgress : MonoBehaviour
     }
     public void ProgressOneNumber(string id)
     {
-        string _string = string.Empty;
+        string digits = string.Empty;
         // Digits are accepted only while the bowl object is active in the hierarchy.
         if (checkBowlActive() == true)
         {
@@ -213,10 +206,10 @@ public class DoProgress : MonoBehaviour
                 // ignored.
                 if (GameManager.instance.currentDepositsTai.ToString().Length <= 9)
                 {
-                    _string = GameManager.instance.currentDepositsTai.ToString() + id;
+                    digits = GameManager.instance.currentDepositsTai.ToString() + id;
                     // Typing appends a digit to the decimal text: 12 then "5" gives 125, and from
                     // 0 the text "05" parses back to 5. id must be a digit, or long.Parse throws.
-                    GameManager.instance.currentDepositsTai = long.Parse(_string);
+                    GameManager.instance.currentDepositsTai = long.Parse(digits);
                     GameManager.instance._strDepositsTai = _toPrettyString(GameManager.instance.currentDepositsTai);
                     GameManager.instance.btnButton[0].transform.GetChild(0).GetComponent<Text>().text = GameManager.instance._strDepositsTai;
                 }
@@ -225,8 +218,8 @@ public class DoProgress : MonoBehaviour
             {
                 if (GameManager.instance.currentDepositsXiu.ToString().Length <= 9)
                 {
-                    _string = GameManager.instance.currentDepositsXiu.ToString() + id;
-                    GameManager.instance.currentDepositsXiu = long.Parse(_string);
+                    digits = GameManager.instance.currentDepositsXiu.ToString() + id;
+                    GameManager.instance.currentDepositsXiu = long.Parse(digits);
                     GameManager.instance._strDepositsXiu = _toPrettyString(GameManager.instance.currentDepositsXiu);
                     GameManager.instance.btnButton[1].transform.GetChild(0).GetComponent<Text>().text = GameManager.instance._strDepositsXiu;
 
@@ -236,33 +229,33 @@ public class DoProgress : MonoBehaviour
     }
     public void ReturnLastNumber()
     {
-        string _string = string.Empty;
+        string digits = string.Empty;
         if (GameManager.instance.idSet == 0)
         {
-            _string = GameManager.instance.currentDepositsTai.ToString();
+            digits = GameManager.instance.currentDepositsTai.ToString();
             // Removes the last digit (1234 becomes 123). A single digit becomes 0 rather than an
             // empty string, so long.Parse always gets a number.
-            if (_string.Length > 1)
-                _string = _string.Trim().Substring(0, _string.Length - 1);
+            if (digits.Length > 1)
+                digits = digits.Trim().Substring(0, digits.Length - 1);
             else
             {
-                _string = "0";
+                digits = "0";
             }
-            GameManager.instance.currentDepositsTai = long.Parse(_string);
+            GameManager.instance.currentDepositsTai = long.Parse(digits);
             GameManager.instance._strDepositsTai = GameManager.instance._toPrettyString(GameManager.instance.currentDepositsTai);
             GameManager.instance.btnButton[0].transform.GetChild(0).GetComponent<Text>().text = GameManager.instance._toPrettyString(GameManager.instance.currentDepositsTai);
 
         }
         else
         {
-            _string = GameManager.instance.currentDepositsXiu.ToString();
-            if (_string.Length > 1)
-                _string = _string.Trim().Substring(0, _string.Length - 1);
+            digits = GameManager.instance.currentDepositsXiu.ToString();
+            if (digits.Length > 1)
+                digits = digits.Trim().Substring(0, digits.Length - 1);
             else
             {
-                _string = "0";
+                digits = "0";
             }
-            GameManager.instance.currentDepositsXiu = long.Parse(_string);
+            GameManager.instance.currentDepositsXiu = long.Parse(digits);
 
             GameManager.instance._strDepositsXiu = GameManager.instance._toPrettyString(GameManager.instance.currentDepositsXiu);
             GameManager.instance.btnButton[1].transform.GetChild(0).GetComponent<Text>().text = GameManager.instance._toPrettyString(GameManager.instance.currentDepositsXiu);
@@ -295,8 +288,7 @@ public class DoProgress : MonoBehaviour
     {
         // The leading space in the format is literal, so 1234567 becomes " 1,234,567" (separator
         // per current culture); callers get that space in the text.
-        string _string = string.Format("{0: 0,0}", number);
-        return _string;
+        return string.Format("{0: 0,0}", number);
     }
 
     //tat hien mau xanh
@@ -366,10 +358,10 @@ public class DoProgress : MonoBehaviour
             return;
         }
         GameManager.instance.scrollResultHistory.SetActive(true);
-        Dictionary<string, object> _dictionaryBehindJsonPointBinding = new Dictionary<string, object>();
+        Dictionary<string, object> extraParameters = new Dictionary<string, object>();
         // History is requested for the room type currently selected by convertMoney.
-        _dictionaryBehindJsonPointBinding.Add("roomType", GameManager.instance.convertMoney);
-        Managers.Instance.ClientSendEventToServer("tai_xiu_play_history", _dictionaryBehindJsonPointBinding);
+        extraParameters.Add("roomType", GameManager.instance.convertMoney);
+        Managers.Instance.ClientSendEventToServer("tai_xiu_play_history", extraParameters);
     }
     //nut kich ra bang xep hang cao thu
 
@@ -531,14 +523,14 @@ public class DoProgress : MonoBehaviour
             // previously stored nickname is used below.
             PlayerPrefs.SetString("addAgency", GameManager.instance.inputAddAgency.text.Trim());
         }
-        Debug.Log(string.Empty + PlayerPrefs.GetString("addAgency"));
+        Debug.Log(PlayerPrefs.GetString("addAgency"));
         // The request is sent only for a non-empty nickname, and userType is always 2 here.
         if (PlayerPrefs.GetString("addAgency") != string.Empty)
         {
-            Dictionary<string, object> _dictionaryBehindJsonPointBinding = new Dictionary<string, object>();
-            _dictionaryBehindJsonPointBinding.Add("nickname", PlayerPrefs.GetString("addAgency"));
-            _dictionaryBehindJsonPointBinding.Add("userType", 2);
-            Managers.Instance.ClientSendEventToServer("change_user_type", _dictionaryBehindJsonPointBinding);
+            Dictionary<string, object> extraParameters = new Dictionary<string, object>();
+            extraParameters.Add("nickname", PlayerPrefs.GetString("addAgency"));
+            extraParameters.Add("userType", 2);
+            Managers.Instance.ClientSendEventToServer("change_user_type", extraParameters);
             // The agency list is requested right after the change so the panel can show the
             // result.
             Managers.instance.ClientSendNoEvent("get_list_agency");
@@ -686,7 +678,7 @@ public class DoProgress : MonoBehaviour
             changeRoomTaiXiu(0);
             GameManager.instance.btnConvert.GetComponent<Image>().sprite = GameManager.instance.sprConvertMoney[0];
             GameManager.instance.txtSumTai.GetComponent<Text>().color = new Color32(230, 255, 0, 255);
-            GameManager.instance.txtSumXiu.GetComponent<Text>().color = new Color32(230, 255, 0, 255); ;
+            GameManager.instance.txtSumXiu.GetComponent<Text>().color = new Color32(230, 255, 0, 255);
 
             GameManager.instance.convertMoney = 0;
 
@@ -707,7 +699,7 @@ public class DoProgress : MonoBehaviour
     public void addSilver()
     {
 
-        Dictionary<string, object> _dictionaryBehindJsonPointBinding = new Dictionary<string, object>();
+        Dictionary<string, object> extraParameters = new Dictionary<string, object>();
         // A missing or empty field sends nothing.
         if (GameManager.instance.txtGoldToConvert == null || GameManager.instance.txtGoldToConvert.text == string.Empty)
         {
@@ -717,8 +709,8 @@ public class DoProgress : MonoBehaviour
         {
             // After trimming, the text must hold only digits within long range; otherwise
             // long.Parse throws and no request is sent.
-            _dictionaryBehindJsonPointBinding.Add("moneyToConvert", long.Parse(GameManager.instance.txtGoldToConvert.text.Trim()));
-            Managers.instance.ClientSendEventToServer("convert_money", _dictionaryBehindJsonPointBinding);
+            extraParameters.Add("moneyToConvert", long.Parse(GameManager.instance.txtGoldToConvert.text.Trim()));
+            Managers.instance.ClientSendEventToServer("convert_money", extraParameters);
 
         }
 
@@ -994,10 +986,10 @@ public class DoProgress : MonoBehaviour
     //tai xiu
     public void changeRoomTaiXiu(int roomType)
     {
-        Dictionary<string, object> _dictionaryBehindJsonPointBinding = new Dictionary<string, object>();
+        Dictionary<string, object> extraParameters = new Dictionary<string, object>();
 
-        _dictionaryBehindJsonPointBinding.Add("roomType", roomType);
-        Managers.Instance.ClientSendEventToServer("tai_xiu_switch_room", _dictionaryBehindJsonPointBinding);
+        extraParameters.Add("roomType", roomType);
+        Managers.Instance.ClientSendEventToServer("tai_xiu_switch_room", extraParameters);
     }
     //    leaveRoomTaiXiu
     public void leaveRoomTaiXiu()
@@ -1055,9 +1047,9 @@ public class DoProgress : MonoBehaviour
     public void displayResultHistoryMinipoker()
     {
         GameManager.instance.panelHistoryMiniPoker.SetActive(true);
-        Dictionary<string, object> _dictionaryBehindJsonPointBinding = new Dictionary<string, object>();
-        _dictionaryBehindJsonPointBinding.Add("roomType", GameManager.instance.roomTypeMiniPoker);
-        Managers.Instance.ClientSendEventToServer("mini_poker_play_history", _dictionaryBehindJsonPointBinding);
+        Dictionary<string, object> extraParameters = new Dictionary<string, object>();
+        extraParameters.Add("roomType", GameManager.instance.roomTypeMiniPoker);
+        Managers.Instance.ClientSendEventToServer("mini_poker_play_history", extraParameters);
     }
     //tat ket qua lich su choi cho mini poker
     public void closeResultHistoryMinipoker()
@@ -1218,9 +1210,9 @@ public class DoProgress : MonoBehaviour
     public void displayHistoryMiniCaoThap()
     {
         GameManager.instance.panelHisroryMiniCaoThap.SetActive(true);
-        Dictionary<string, object> _dictionaryBehindJsonPointBinding = new Dictionary<string, object>();
-        _dictionaryBehindJsonPointBinding.Add("roomType", GameManager.instance.roomTypeMiniCaoThap);
-        Managers.Instance.ClientSendEventToServer("mini_cao_thap_play_history", _dictionaryBehindJsonPointBinding);
+        Dictionary<string, object> extraParameters = new Dictionary<string, object>();
+        extraParameters.Add("roomType", GameManager.instance.roomTypeMiniCaoThap);
+        Managers.Instance.ClientSendEventToServer("mini_cao_thap_play_history", extraParameters);
     }
 
     //close histor mini cao thap
@@ -1233,9 +1225,9 @@ public class DoProgress : MonoBehaviour
     public void displayHistoryMini3Cay()
     {
         GameManager.instance.panelHitoryMini3Cay.SetActive(true);
-        Dictionary<string, object> _dictionaryBehindJsonPointBinding = new Dictionary<string, object>();
-        _dictionaryBehindJsonPointBinding.Add("roomType", GameManager.instance.roomTypeMini3Cay);
-        Managers.Instance.ClientSendEventToServer("mini_ba_cay_play_history", _dictionaryBehindJsonPointBinding);
+        Dictionary<string, object> extraParameters = new Dictionary<string, object>();
+        extraParameters.Add("roomType", GameManager.instance.roomTypeMini3Cay);
+        Managers.Instance.ClientSendEventToServer("mini_ba_cay_play_history", extraParameters);
     }
     //close history mini 3 cay
     public void closePanelHistoryMini3Cay()
