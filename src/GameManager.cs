@@ -381,10 +381,10 @@ public class GameManager : MonoBehaviour
             // rows past the entry count were destroyed above.
             if (scroll.transform.childCount != data[1]["miniBaCayPlayHistories"].Count)
             {
-                var cout = data[1]["miniBaCayPlayHistories"].Count - scroll.transform.childCount;
-                for (int i = 0; i < cout; i++)
+                var missing = data[1]["miniBaCayPlayHistories"].Count - scroll.transform.childCount;
+                for (int i = 0; i < missing; i++)
                 {
-                    GameObject go = Instantiate(prefabHistoryMini3Cay) as GameObject;
+                    GameObject go = Instantiate(prefabHistoryMini3Cay);
                     go.transform.SetParent(scroll.transform);
                     go.transform.localScale = Vector3.one;
                 }
@@ -507,10 +507,10 @@ public class GameManager : MonoBehaviour
 
             if (scroll.transform.childCount != data[1]["miniCaoThapPlayHistories"].Count)
             {
-                var cout = data[1]["miniCaoThapPlayHistories"].Count - scroll.transform.childCount;
-                for (int i = 0; i < cout; i++)
+                var missing = data[1]["miniCaoThapPlayHistories"].Count - scroll.transform.childCount;
+                for (int i = 0; i < missing; i++)
                 {
-                    GameObject go = Instantiate(prefabHisroryMiniCaoThap) as GameObject;
+                    GameObject go = Instantiate(prefabHisroryMiniCaoThap);
                     go.transform.SetParent(scroll.transform);
                     go.transform.localScale = Vector3.one;
                 }
@@ -925,10 +925,10 @@ public class GameManager : MonoBehaviour
 
             if (scroll.transform.childCount != data[1]["miniPokerPlayHistories"].Count)
             {
-                var cout = data[1]["miniPokerPlayHistories"].Count - scroll.transform.childCount;
-                for (int i = 0; i < cout; i++)
+                var missing = data[1]["miniPokerPlayHistories"].Count - scroll.transform.childCount;
+                for (int i = 0; i < missing; i++)
                 {
-                    GameObject go = Instantiate(prefabHistoryMinipoker) as GameObject;
+                    GameObject go = Instantiate(prefabHistoryMinipoker);
                     go.transform.SetParent(scroll.transform);
                     go.transform.localScale = Vector3.one;
                 }
@@ -1104,10 +1104,10 @@ public class GameManager : MonoBehaviour
 
         if (scroll.transform.childCount < data[1]["userInfos"].Count)
         {
-            var cout = data[1]["userInfos"].Count - scroll.transform.childCount;
-            for (int i = 0; i < cout; i++)
+            var missing = data[1]["userInfos"].Count - scroll.transform.childCount;
+            for (int i = 0; i < missing; i++)
             {
-                GameObject go = Instantiate(prefabDetailAgency) as GameObject;
+                GameObject go = Instantiate(prefabDetailAgency);
                 go.transform.SetParent(scroll.transform);
                 go.transform.localScale = Vector3.one;
             }
@@ -1381,10 +1381,10 @@ public class GameManager : MonoBehaviour
         {
             if (scroll.transform.childCount != data[1]["moneyChangeHistories"].Count)
             {
-                var cout = data[1]["moneyChangeHistories"].Count - scroll.transform.childCount;
-                for (int i = 0; i < cout; i++)
+                var missing = data[1]["moneyChangeHistories"].Count - scroll.transform.childCount;
+                for (int i = 0; i < missing; i++)
                 {
-                    GameObject go = Instantiate(detailHistoryTranfer) as GameObject;
+                    GameObject go = Instantiate(detailHistoryTranfer);
                     go.transform.SetParent(scroll.transform);
                     go.transform.localScale = Vector3.one;
                 }
@@ -1442,10 +1442,10 @@ public class GameManager : MonoBehaviour
         if (scrollHistory != null)
         {
             // Rows are added until there is one per entry; column 2 is the amount won.
-            var cout = data[1]["taiXiuTops"].Count - scrollHistory.transform.childCount;
-            for (int i = 0; i < cout; i++)
+            var missing = data[1]["taiXiuTops"].Count - scrollHistory.transform.childCount;
+            for (int i = 0; i < missing; i++)
             {
-                GameObject go = Instantiate(prefabSortPlayer) as GameObject;
+                GameObject go = Instantiate(prefabSortPlayer);
                 go.transform.SetParent(scrollHistory.transform);
                 go.transform.localScale = Vector3.one;
             }
@@ -1508,10 +1508,10 @@ public class GameManager : MonoBehaviour
 
             if (scrollHistory.transform.childCount != data[1]["taiXiuPlayHistories"].Count)
             {
-                var cout = data[1]["taiXiuPlayHistories"].Count - scrollHistory.transform.childCount;
-                for (int i = 0; i < cout; i++)
+                var missing = data[1]["taiXiuPlayHistories"].Count - scrollHistory.transform.childCount;
+                for (int i = 0; i < missing; i++)
                 {
-                    GameObject go = Instantiate(prefabPanelHistory) as GameObject;
+                    GameObject go = Instantiate(prefabPanelHistory);
                     go.transform.SetParent(scrollHistory.transform);
                     go.transform.localScale = Vector3.one;
                 }
@@ -1839,7 +1839,6 @@ public class GameManager : MonoBehaviour
 
         if (panelScroll != null)
         {
-            int j = 0;
             // The strip reuses its existing marker images. When the count differs, it only adds
             // the missing ones, because a negative difference adds nothing. Markers beyond
             // diceHistory.Count are never touched.
@@ -1848,38 +1847,35 @@ public class GameManager : MonoBehaviour
                 for (int i = 0; i < diceHistory.Count; i++)
                 {
                     // A history value of 1 picks imgDayKq[1]; every other value picks imgDayKq[0].
-                    if (diceHistory[j] == 1)
+                    if (diceHistory[i] == 1)
                     {
-                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(j).GetComponent<Image>().sprite = imgDayKq[1];
+                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(i).GetComponent<Image>().sprite = imgDayKq[1];
                     }
                     else
                     {
-                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(j).GetComponent<Image>().sprite = imgDayKq[0];
+                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(i).GetComponent<Image>().sprite = imgDayKq[0];
                     }
-                    j++;
                 }
             }
             else if (panelScroll.transform.GetChild(0).GetChild(0).childCount != diceHistory.Count)
             {
-                var cout = diceHistory.Count - panelScroll.transform.GetChild(0).GetChild(0).childCount;
-                for (int i = 0; i < cout; i++)
+                var missing = diceHistory.Count - panelScroll.transform.GetChild(0).GetChild(0).childCount;
+                for (int i = 0; i < missing; i++)
                 {
-                    GameObject go = Instantiate(imgKqPrefab) as GameObject;
+                    GameObject go = Instantiate(imgKqPrefab);
                     go.transform.SetParent(panelScroll.transform.GetChild(0).GetChild(0));
                 }
 
-                int sl = 0;
                 for (int i = 0; i < diceHistory.Count; i++)
                 {
-                    if (diceHistory[sl] == 1)
+                    if (diceHistory[i] == 1)
                     {
-                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(sl).GetComponent<Image>().sprite = imgDayKq[1];
+                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(i).GetComponent<Image>().sprite = imgDayKq[1];
                     }
                     else
                     {
-                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(sl).GetComponent<Image>().sprite = imgDayKq[0];
+                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(i).GetComponent<Image>().sprite = imgDayKq[0];
                     }
-                    sl++;
                 }
             }
             // SetParent keeps world scale by default, so new markers can come out with a non-unit
@@ -2013,43 +2009,39 @@ public class GameManager : MonoBehaviour
 
         if (panelScroll != null)
         {
-            int j = 0;
             if (panelScroll.transform.GetChild(0).GetChild(0).childCount == diceHistory.Count)
             {
                 for (int i = 0; i < diceHistory.Count; i++)
                 {
-                    if (diceHistory[j] == 1)
+                    if (diceHistory[i] == 1)
                     {
-                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(j).GetComponent<Image>().sprite = imgDayKq[1];
+                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(i).GetComponent<Image>().sprite = imgDayKq[1];
                     }
                     else
                     {
-                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(j).GetComponent<Image>().sprite = imgDayKq[0];
+                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(i).GetComponent<Image>().sprite = imgDayKq[0];
                     }
-                    j++;
                 }
             }
             else if (panelScroll.transform.GetChild(0).GetChild(0).childCount != diceHistory.Count)
             {
-                var cout = diceHistory.Count - panelScroll.transform.GetChild(0).GetChild(0).childCount;
-                for (int i = 0; i < cout; i++)
+                var missing = diceHistory.Count - panelScroll.transform.GetChild(0).GetChild(0).childCount;
+                for (int i = 0; i < missing; i++)
                 {
-                    GameObject go = Instantiate(imgKqPrefab) as GameObject;
+                    GameObject go = Instantiate(imgKqPrefab);
                     go.transform.SetParent(panelScroll.transform.GetChild(0).GetChild(0));
                 }
 
-                int sl = 0;
                 for (int i = 0; i < diceHistory.Count; i++)
                 {
-                    if (diceHistory[sl] == 1)
+                    if (diceHistory[i] == 1)
                     {
-                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(sl).GetComponent<Image>().sprite = imgDayKq[1];
+                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(i).GetComponent<Image>().sprite = imgDayKq[1];
                     }
                     else
                     {
-                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(sl).GetComponent<Image>().sprite = imgDayKq[0];
+                        panelScroll.transform.GetChild(0).GetChild(0).GetChild(i).GetComponent<Image>().sprite = imgDayKq[0];
                     }
-                    sl++;
                 }
             }
             ToBig(panelScroll.transform.GetChild(0).GetChild(0).gameObject);
@@ -2246,20 +2238,19 @@ public class GameManager : MonoBehaviour
     public string convertNumber(long number)
     {
         string bigNumber = string.Empty;
-        long temp = 0;
+        long thousands = 0;
         if (number < 1000 && number >= 0)
         {
             bigNumber += number;
         }
         else if (number < 10000 && number >= 1000)
         {
-            string str = string.Empty;
-            str = number.ToString();
+            string digits = number.ToString();
 
             // The part before the comma is number/1000 cut to a whole number, and the tail is
             // every digit after the first. That pairing only lines up for four-digit numbers,
             // which is all this branch receives.
-            bigNumber = (long)(number / 1000.0f) + "," + str.Substring(1, str.Length - 1);
+            bigNumber = (long)(number / 1000.0f) + "," + digits.Substring(1, digits.Length - 1);
             Debug.Log("convert" + bigNumber);
         }
         else
@@ -2267,8 +2258,8 @@ public class GameManager : MonoBehaviour
 
             // Integer division drops the remainder, so 25000 and 25999 both show as "25K".
             // Negative values also land in this branch.
-            temp = number / 1000;
-            bigNumber = _toPrettyString(temp) + "K";
+            thousands = number / 1000;
+            bigNumber = _toPrettyString(thousands) + "K";
         }
 
         return bigNumber.Trim();
@@ -2305,7 +2296,6 @@ public class GameManager : MonoBehaviour
                 imgMess.SetActive(false);
                 nextTurn.SetActive(false);
                 txtTime.color = Color.white;
-                imgMess.SetActive(false);
 
             }
 
@@ -2343,7 +2333,6 @@ public class GameManager : MonoBehaviour
             }
 
             imgMess.SetActive(false);
-            imgMess.SetActive(false);
             nextTurn.SetActive(true);
             txtTimeNextTurn.text = "00:" + string.Format("{00:00.}", timeLeft);
             GetResult();
@@ -2364,15 +2353,15 @@ public class GameManager : MonoBehaviour
     /// Resets every child's local scale to one. Rows parented with SetParent(parent) keep their
     /// world scale, so this gives them a uniform size inside the layout.
     /// </summary>
-    public void ToBig(GameObject _toBig)
+    public void ToBig(GameObject parent)
     {
-        if (_toBig.transform.childCount == 0)
+        if (parent.transform.childCount == 0)
         {
             return;
         }
-        for (int i = 0; i < _toBig.transform.childCount; i++)
+        for (int i = 0; i < parent.transform.childCount; i++)
         {
-            _toBig.transform.GetChild(i).localScale = Vector3.one;
+            parent.transform.GetChild(i).localScale = Vector3.one;
         }
     }
 
@@ -2380,16 +2369,16 @@ public class GameManager : MonoBehaviour
     /// Destroy is deferred to the end of the frame, so indexing by childCount inside the loop sees
     /// every child once.
     /// </summary>
-    public void ToDestroy(GameObject _toDestroy)
+    public void ToDestroy(GameObject parent)
     {
-        if (_toDestroy.transform.childCount == 0)
+        if (parent.transform.childCount == 0)
         {
             return;
         }
 
-        for (int i = 0; i < _toDestroy.transform.childCount; i++)
+        for (int i = 0; i < parent.transform.childCount; i++)
         {
-            Destroy(_toDestroy.transform.GetChild(i).gameObject);
+            Destroy(parent.transform.GetChild(i).gameObject);
         }
     }
 
@@ -2428,7 +2417,7 @@ public class GameManager : MonoBehaviour
             if (timeCheckCardAnim >= 2.5f)
             {
                 allCardInGameMiniPoker[3].GetComponent<Animator>().Play("default");
-                allCardChildMiniPoker[3].GetComponent<Image>().GetComponent<Image>().sprite = lstCard[lstResultIndexCard[3]];
+                allCardChildMiniPoker[3].GetComponent<Image>().sprite = lstCard[lstResultIndexCard[3]];
                 allCardChildMiniPoker[3].GetComponent<Image>().color = new Color32(255, 255, 255, 255);
 
             }
@@ -2446,9 +2435,6 @@ public class GameManager : MonoBehaviour
                     displayTextCongratulationMiniPoker(indexResultMiniPoker);
                     txtAddMoneyMiniPoker.gameObject.SetActive(true);
                     txtAddMoneyMiniPoker.text = "+ " + convertNumber(addMoneyMiniPoker);
-                    if (checkAutoRotateMiniPoker)
-                    {
-                    }
                     Invoke("hideTxtCongratulationMiniPoker", 2.5f);
                     Invoke("hideTxtAddMoneyMinipoker", 2.5f);
                 }
@@ -2496,7 +2482,7 @@ public class GameManager : MonoBehaviour
             if (timeCheckCardAnim >= 2.5f)
             {
                 allCardInGameMiniPoker[3].GetComponent<Animator>().Play("default");
-                allCardChildMiniPoker[3].GetComponent<Image>().GetComponent<Image>().sprite = lstCard[lstResultIndexCard[3]];
+                allCardChildMiniPoker[3].GetComponent<Image>().sprite = lstCard[lstResultIndexCard[3]];
                 allCardChildMiniPoker[3].GetComponent<Image>().color = new Color32(255, 255, 255, 255);
 
             }
@@ -2512,9 +2498,6 @@ public class GameManager : MonoBehaviour
                     displayTextCongratulationMiniPoker(indexResultMiniPoker);
                     txtAddMoneyMiniPoker.gameObject.SetActive(true);
                     txtAddMoneyMiniPoker.text = "+ " + convertNumber(addMoneyMiniPoker);
-                    if (checkAutoRotateMiniPoker)
-                    {
-                    }
                     Invoke("hideTxtCongratulationMiniPoker", 2.5f);
                     Invoke("hideTxtAddMoneyMinipoker", 2.5f);
                 }
@@ -2664,13 +2647,9 @@ public class GameManager : MonoBehaviour
                 if (indexResultMini3Cay != 0)
                 {
                     txtCongratulationMini3Cay.gameObject.SetActive(true);
-                    txtAddMoneyMini3Cay.gameObject.SetActive(true);
                     displayTextCongratulationMini3Cay(indexResultMini3Cay);
                     txtAddMoneyMini3Cay.gameObject.SetActive(true);
                     txtAddMoneyMini3Cay.text = "+ " + convertNumber(addMoneyMini3Cay);
-                    if (checkAutoRotateMini3Cay)
-                    {
-                    }
                     Invoke("hideTxtCongratulationMini3Cay", 2.5f);
                     Invoke("hideTxtAddMoneyMini3Cay", 2.5f);
                 }
@@ -2720,10 +2699,6 @@ public class GameManager : MonoBehaviour
                     displayTextCongratulationMini3Cay(indexResultMini3Cay);
                     txtAddMoneyMini3Cay.gameObject.SetActive(true);
                     txtAddMoneyMini3Cay.text = "+ " + convertNumber(addMoneyMini3Cay);
-                    if (checkAutoRotateMini3Cay)
-                    {
-
-                    }
                     Invoke("hideTxtCongratulationMini3Cay", 2.5f);
                     Invoke("hideTxtAddMoneyMini3Cay", 2.5f);
                 }
@@ -2766,10 +2741,10 @@ public class GameManager : MonoBehaviour
         {
             if (scroll.transform.childCount != count)
             {
-                var cout = count - scroll.transform.childCount;
-                for (int i = 0; i < cout; i++)
+                var missing = count - scroll.transform.childCount;
+                for (int i = 0; i < missing; i++)
                 {
-                    GameObject go = Instantiate(prefabCardKnow) as GameObject;
+                    GameObject go = Instantiate(prefabCardKnow);
                     go.transform.SetParent(scroll.transform);
                     go.transform.localScale = Vector3.one;
                 }
