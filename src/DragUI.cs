@@ -6,7 +6,7 @@ public class DragUI : MonoBehaviour {
 	float offsetX;
 	public float timeCheckDrag;
 	public bool checkDrag;
-	float offSetY;
+	float offsetY;
 	Vector3 startPos;
 	public Transform  a;
 	public Vector3 last;
@@ -28,18 +28,18 @@ public class DragUI : MonoBehaviour {
 			// Keep the offset from the pointer so the object follows the grab point instead of
 			// jumping its position onto the cursor.
 			offsetX = transform.position.x - Input.mousePosition.x;
-			offSetY = transform.position.y - Input.mousePosition.y;
+			offsetY = transform.position.y - Input.mousePosition.y;
 		}
 
 	}
 
 	public void OnDrag(){
 		if (tag == "GamePlayTaiXiu" || tag== "btnMiniGame") {
-			last = new Vector3 (offsetX + Input.mousePosition.x, offSetY+Input.mousePosition.y);
+			last = new Vector3 (offsetX + Input.mousePosition.x, offsetY+Input.mousePosition.y);
 			// Pointer moves under 5 units are ignored; a real move disables btnMinigame so letting
 			// go is not taken as a click.
 			if (Vector3.Distance (last, transform.position) >= 5) {
-				transform.position = new Vector3 (offsetX + Input.mousePosition.x, offSetY + Input.mousePosition.y);
+				transform.position = new Vector3 (offsetX + Input.mousePosition.x, offsetY + Input.mousePosition.y);
 				temp = transform.position;
 				GameObject.Find ("btnMinigame").GetComponent<Button> ().enabled = false;
 			}

@@ -47,19 +47,18 @@ public class FormatString : MonoBehaviour {
 	public string convertNumber(long number)
 	{
 		string s = string.Empty;
-		long ba = 0;
+		long thousands = 0;
 		if (number < 1000 && number >=0) {			
 			s = number.ToString ();
 		} else {
 			if (number < 10000 && number >=1000) { 
-				string temp = string.Empty;
-				temp = number.ToString ();
+				string digits = number.ToString ();
 				// 4567 becomes "4,567": the leading digit, a comma, then the other three.
-				s = ((long)(number / 1000f)).ToString ()+ "," + temp.Substring (1, temp.Length-1);
+				s = ((long)(number / 1000f)).ToString ()+ "," + digits.Substring (1, digits.Length-1);
 			} else {
 				// Integer division drops the last three digits, so 1234567 becomes "1,234K".
-				ba = number / 1000;
-				s = _toPrettyString (ba)+"K";
+				thousands = number / 1000;
+				s = _toPrettyString (thousands)+"K";
 			}
 		}
 		return s;

@@ -16,7 +16,7 @@ public class LogoChangeLink : MonoBehaviour
     public GameObject panelChangeLink;
     bool isEnablePanel;
     bool isClick;
-    server86 _s;
+    server86 selectedServer;
 
     // Use this for initialization
     void Start()
@@ -66,19 +66,19 @@ public class LogoChangeLink : MonoBehaviour
         {
             case 1:
                 txtTenServer.text = "game.example";
-                _s = server86.weltemex;
+                selectedServer = server86.weltemex;
                 break;
             case 2:
                 txtTenServer.text = "192.168.1.44";
-                _s = server86.server2;
+                selectedServer = server86.server2;
                 break;
             case 3:
                 txtTenServer.text = "192.168.1.6";
-                _s = server86.server3;
+                selectedServer = server86.server3;
                 break;
             default:
                 txtTenServer.text = new System.Uri(PlayerPrefs.GetString("server")).Host;
-                _s = server86.none;
+                selectedServer = server86.none;
                 break;
         }
        
@@ -93,36 +93,36 @@ public class LogoChangeLink : MonoBehaviour
     public void btnServerWeltemex()
     {
         txtTenServer.text = "game.example";
-        _s = server86.weltemex;
+        selectedServer = server86.weltemex;
     }
 
     public void btnServer2()
     {
         txtTenServer.text = "192.168.1.44";
-        _s = server86.server2;
+        selectedServer = server86.server2;
     }
 
     public void btnServer3()
     {
         txtTenServer.text = "192.168.1.6";
-        _s = server86.server3;
+        selectedServer = server86.server3;
     }
 
     public void btnServerOther()
     {
         txtTenServer.text = string.Empty;
-        _s = server86.none;
+        selectedServer = server86.none;
     }
 
     public void btnChuyenServer()
     {
-        if ( _s == server86.weltemex ) {
+        if ( selectedServer == server86.weltemex ) {
             PlayerPrefs.SetString("server", "https://game.example:9999/api-gateway/");
             PlayerPrefs.SetInt("soserver", 1);
-        } else if (_s == server86.server2) {
+        } else if (selectedServer == server86.server2) {
             PlayerPrefs.SetString("server", "http://192.168.1.44:9999/api-gateway/");
             PlayerPrefs.SetInt("soserver", 2);
-        } else if (_s == server86.server3) {
+        } else if (selectedServer == server86.server3) {
             PlayerPrefs.SetString("server", "http://192.168.1.6:9999/api-gateway/");
             PlayerPrefs.SetInt("soserver", 3);
         } else {

@@ -23,7 +23,7 @@ public class Managers : MonoBehaviour
 
     private Socket Socket;
 
-    GameObject temp;
+    GameObject panelReconnectingCopy;
 
     #endregion
 
@@ -86,11 +86,11 @@ public class Managers : MonoBehaviour
     {
         if ( !InternetConnection.InternetActive () )
         {
-            if ( temp == null)
+            if ( panelReconnectingCopy == null)
             {
-                temp = Instantiate ( panelReconnecting, new Vector3(0, 0, 0), Quaternion.identity , GameObject.Find("Canvas").gameObject.transform );
-                temp.GetComponent<RectTransform>().localPosition = new Vector3 (0, 0, 0);
-                temp.SetActive (true);
+                panelReconnectingCopy = Instantiate ( panelReconnecting, new Vector3(0, 0, 0), Quaternion.identity , GameObject.Find("Canvas").gameObject.transform );
+                panelReconnectingCopy.GetComponent<RectTransform>().localPosition = new Vector3 (0, 0, 0);
+                panelReconnectingCopy.SetActive (true);
             }
         }else if ( manager.State == SocketManager.States.Open ) {
                 HidePanelReconnecting ();
@@ -105,12 +105,12 @@ public class Managers : MonoBehaviour
 
     #endregion
 
-    public void ConnectServer(string _s)
+    public void ConnectServer(string url)
     {
         if ( manager != null ) {
             manager.Close();
         }
-        manager = new SocketManager(new Uri(_s), options);
+        manager = new SocketManager(new Uri(url), options);
         Socket = manager.Socket;
         options.ConnectWith = BestHTTP.SocketIO.Transports.TransportTypes.WebSocket;
         Socket.On(SocketIOEventTypes.Connect, OnConnected);
@@ -121,21 +121,21 @@ public class Managers : MonoBehaviour
 
     void ShowPanelReconnecting ()
     {
-        if ( temp != null ) {
-            temp.SetActive( true );
+        if ( panelReconnectingCopy != null ) {
+            panelReconnectingCopy.SetActive( true );
         }else{
-            temp = Instantiate ( panelReconnecting, new Vector3(0, 0, 0), Quaternion.identity , GameObject.Find("Canvas").gameObject.transform );
-            temp.GetComponent<RectTransform>().localPosition = new Vector3 (0, 0, 0);
-            temp.SetActive (true);
+            panelReconnectingCopy = Instantiate ( panelReconnecting, new Vector3(0, 0, 0), Quaternion.identity , GameObject.Find("Canvas").gameObject.transform );
+            panelReconnectingCopy.GetComponent<RectTransform>().localPosition = new Vector3 (0, 0, 0);
+            panelReconnectingCopy.SetActive (true);
         }
       
     }
 
     void HidePanelReconnecting ()
     {
-        if ( temp != null ) {
+        if ( panelReconnectingCopy != null ) {
             panelReconnecting.SetActive(false);
-            temp.SetActive(false);
+            panelReconnectingCopy.SetActive(false);
         }
     }
 
