@@ -675,7 +675,7 @@ public class GameManager : MonoBehaviour
     private void MINI_CAO_THAP_TURN_RESULT(Socket socket, Packet packet, params object[] args)
     {
         var data = SimpleJSON.JSON.Parse(packet.ToString());
-        Debug.Log("cccc" + "" + data[1]["baiDaBiet"].Count);
+        Debug.Log("cccc" + data[1]["baiDaBiet"].Count);
         var listKnow = data[1]["baiDaBiet"];
         countCardKnow = listKnow.Count;
         lstResultCardKnow.Clear();
